@@ -1,0 +1,9 @@
+namespace ShowListe
+{
+    public partial class EnvoiAnnonceur
+    {
+        protected global::System.Web.UI.WebControls.TextBox batBox;
+        protected global::System.Web.UI.WebControls.Label pdfPath;
+        protected global::System.Web.UI.WebControls.Button sendButton;
+    }
+}

@@ -1,0 +1,35 @@
+using System;
+using System.Web;
+using System.Data.SqlClient;
+using System.IO;   // utile pour lecture fichiers textes
+
+
+
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Web.UI.WebControls.WebParts;
+using System.Web.UI.HtmlControls;
+
+namespace ShowListe
+{
+    public partial class EnvoiProd : System.Web.UI.Page
+    {
+        protected void Page_Load(object sender, EventArgs e)
+        {
+
+            if (Session["role"] == null) Response.Redirect("NotConnected.html");
+        
+        }
+
+
+
+        protected void Button1_Click(object sender, EventArgs e)
+        {
+            Procedures.changeStatut(numOrdreBox.Text, "20 - En production");
+
+
+        }
+
+    }
+
+}
