@@ -20,7 +20,7 @@ namespace ShowListe
         protected void Page_Load(object sender, EventArgs e)
         {
             if(Session["role"] == null) Response.Redirect("Connection.aspx");
-            login = "JDOE";
+            login = Session["tircode"].ToString();
 
             if (Request.QueryString["id"] != null)
             {

@@ -77,7 +77,7 @@ namespace ShowListe
             }
 
 
-            if (Request[postEventSourceID] != null && Request[postEventSourceID].Equals("nextStatutBouton"))
+            if (Request[postEventSourceID] != null && Request[postEventSourceID].Equals("nextButton"))
             {
                 statut = statutField.Value;
 

@@ -46,7 +46,7 @@ namespace ShowListe
 
                 string a = myDataGrid.Items[Int32.Parse(Request[postEventArgumentID])].Cells[1].Text;
 
-                Response.Redirect("~/Fiche BAT.aspx?numOrdre=" + a);
+                Response.Redirect("~/Fiche.aspx?numCommande=" + a);
 
             }
             else

@@ -39,7 +39,7 @@ namespace ShowListe
         {
             if (Session["role"] == null) Response.Redirect("NotConnected.html");
 
-            login = "UTILISATEUR_TEST";
+            login = Session["tircode"].ToString();
             table = Request.QueryString["Table"];
             statut = Request.QueryString["statut"];
 
@@ -49,7 +49,7 @@ namespace ShowListe
 
                 string a = myDataGrid.Items[Int32.Parse(Request[postEventArgumentID])].Cells[1].Text;
 
-                Response.Redirect("~/Fiche.aspx?numCommande=" + a);
+                Response.Redirect("~/DemandeConges.aspx?id=" + a);
 
             }
             else

@@ -263,9 +263,9 @@ namespace ShowListe
                     //On recharge la liste sans filtre
                     SqlDataReader reader;
                     if (statut.Equals("00 - En saisie"))
-                        reader = lister(null, false, null); //OF
+                        reader = lister(derniereColonneTri, asc, null); //OF
                     else
-                        reader = listerBAT(null, false, null); //BAT
+                        reader = listerBAT(derniereColonneTri, asc, null); //BAT
 
                     dt.Load(reader);
                     //Mettre a jour le nombre de ligne (si modification du filtre)

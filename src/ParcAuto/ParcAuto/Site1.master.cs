@@ -28,22 +28,22 @@ namespace ShowListe
 
         protected void EnvoyerOFChefDeProjetButton_Click(object sender, EventArgs e)
         {
-            Server.Transfer("SendCommandeToProd.aspx", true);
+            Server.Transfer("EnvoiCdp.aspx", true);
         }
 
         protected void EnvoyerOFGraphisteButton_Click(object sender, EventArgs e)
         {
-
+            Server.Transfer("EnvoiProd.aspx", true);
         }
 
         protected void EnvoyerBATChefDeProjetButton_Click(object sender, EventArgs e)
         {
-
+            Server.Transfer("RetourCDP.aspx", true);
         }
 
         protected void EnvoyerBATClientButton_Click(object sender, EventArgs e)
         {
-            Server.Transfer("ValidateBAT.aspx", true);
+            Server.Transfer("EnvoiAnnonceur.aspx", true);
         }
 
         protected void TerminerCommandeButton_Click(object sender, EventArgs e)

@@ -1,0 +1,1 @@
+<%@ Application Inherits="ShowListe.Global" Language="C#" %>
