@@ -14,7 +14,7 @@
     <asp:Panel ID="myDiv" runat="server">
         <h2><asp:Label ID="titreLabel" runat="server" /></h2>
         <asp:Label ID="myLabel" runat="server" />
-        <p>Filtre : <asp:TextBox ID="filtreBox" runat="server" OnTextChanged="filtreBox_TextChanged" onchange="__doPostBack('UpdatePanelID','')" /></p>
+        <p>Filtre : <asp:TextBox ID="filtreBox" runat="server" onchange="__doPostBack('UpdatePanelID','')" /></p>
         <asp:UpdatePanel ID="myUpdatePanel" runat="server">
             <ContentTemplate>
                 <asp:Label ID="nbLignesLabel" runat="server" />
