@@ -14,9 +14,9 @@ public class CongesTests
         return v;
     }
 
-    // Jour du calendrier affiché : son argument de postback
+    // Jour du mois affiché : son argument de postback (le dernier lien de ce numéro, celui du mois et non du précédent)
     static string Jour(Navigateur v, string calendrier, int jour) =>
-        Regex.Match(v.Html, $@"__doPostBack\('{calendrier}','(\d+)'\)"" style=""[^""]*"">{jour}<").Groups[1].Value;
+        Regex.Matches(v.Html, $@"__doPostBack\('{calendrier}','(\d+)'\)"" style=""[^""]*"">{jour}<").Last().Groups[1].Value;
 
     [Fact]
     public async Task MesConges_SeulementLesMiens_FiltreTriEtLigne()
