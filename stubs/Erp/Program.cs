@@ -302,10 +302,9 @@ namespace Erp
                 foreach (var champ in el.Elements())
                 {
                     string cle = Elements.GetValueOrDefault(champ.Name.LocalName, champ.Name.LocalName);
-                    action[cle] = champ.Value;
-                    if (cle.StartsWith("TIADATE"))
-                        action[cle] = LireDate(champ.Value) ?? (object)null;
-                    if (cle.StartsWith("TIADATE") && action[cle] == null) return $"date invalide : {champ.Name.LocalName} = {champ.Value}";
+                    object valeur = champ.Value;
+                    if (cle.StartsWith("TIADATE") && (valeur = LireDate(champ.Value)) == null) return $"date invalide : {champ.Name.LocalName} = {champ.Value}";
+                    action[cle] = valeur;
                 }
                 string code = action.GetValueOrDefault("TIRCODE")?.ToString();
                 var tiers = Seed.Tiers.FirstOrDefault(t => t.Code == code);
