@@ -5,6 +5,7 @@
 <head runat="server"><meta charset="utf-8" /><title>ShowListe - Fiche</title></head>
 <body>
     <form id="myForm" runat="server" enctype="multipart/form-data">
+        <asp:ScriptManager ID="ScriptManager1" runat="server" />
         <a href="Menu.aspx">Menu</a>
         <div id="myDiv" runat="server">
             <h2><asp:Label ID="titreLabel" runat="server" /></h2>

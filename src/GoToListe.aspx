@@ -4,7 +4,7 @@
 <head runat="server"><meta charset="utf-8" /><title>ShowListe - Aller à une liste</title></head>
 <body>
     <form id="form1" runat="server">
-        <p>Table : <asp:TextBox ID="tableBox" runat="server" />
+        <p>Statut (ex. 30 - Prête) : <asp:TextBox ID="tableBox" runat="server" />
         <asp:Button ID="goToListeButton" runat="server" Text="Ouvrir la liste" OnClick="goToListeButton_Click" /></p>
     </form>
 </body>

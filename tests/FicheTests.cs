@@ -99,6 +99,7 @@ public class FicheTests
         var v = await Fiche("cdp3", "F0830");
         Assert.Contains("Envoyer à l'annonceur", v.Html);
         await Suivant(v);
+        Assert.Contains("alert('Le document a été envoyé avec succés');", v.Html);
         Assert.Equal("40 - BAT Transmis", Champ(v, "Statut"));
         Assert.StartsWith(DateTime.Today.ToString("dd/MM/yyyy"), Champ(v, "DateEnvoyeClient"));
         Assert.True(Programme.MailEnvoye("DMT40", "F0830"));
@@ -120,6 +121,7 @@ public class FicheTests
     {
         var v = await Fiche("adv", "F0870");
         await v.Poster(("myListBox", "99 - Annulée"), ("changeStatutBouton", "Changer le statut"));
+        Assert.Contains("alert('Le document a été envoyé avec succés');", v.Html);
         Assert.Equal("99 - Annulée", Champ(v, "Statut"));
         v = await Fiche("graph1", "F0870");
         Assert.DoesNotContain("changeStatutBouton", v.Html);

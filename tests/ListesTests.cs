@@ -117,12 +117,14 @@ public class ListesTests
     }
 
     [Fact]
-    public async Task GoToListe_OuvreLaListeDeLaTable()
+    public async Task GoToListe_OuvreLaListeDuStatut()
     {
         var v = new Navigateur();
-        await v.Connecter("adv");
+        await v.Connecter("com1");
         await v.Get("GoToListe.aspx");
-        await v.Poster(("tableBox", "COMMANDES"), ("goToListeButton", "x"));
-        Assert.EndsWith("/Liste.aspx?Table=COMMANDES", v.Url);
+        await v.Poster(("tableBox", "30 - Prête"), ("goToListeButton", "x"));
+        Assert.Contains("FAB prêts", v.Texte);
+        Assert.Contains("1 ligne(s)", v.Texte);
+        Assert.Equal(new[] { "F0301" }, v.Colonne(0));
     }
 }

@@ -24,7 +24,7 @@ namespace ShowListe
 
         protected void goToListeButton_Click(object sender, EventArgs e)
         {
-            Response.Redirect("Liste.aspx?Table="+tableBox.Text);
+            Response.Redirect("Liste.aspx?statut="+tableBox.Text);
         }
     }
 
