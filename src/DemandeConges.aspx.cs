@@ -14,13 +14,15 @@ namespace ShowListe
         private string codeAction = "";
         private string login;
         string resultat = null;
-        private bool estValideur = true;
+        private bool estValideur;
         string id;
 
         protected void Page_Load(object sender, EventArgs e)
         {
             if(Session["role"] == null) Response.Redirect("Connection.aspx");
             login = Session["tircode"].ToString();
+            //Valident les congés ceux qui changent aussi le statut d'une fiche (CDP, ADV)
+            estValideur = Session["role"].Equals("CDP") || Session["role"].Equals("ADV");
 
             if (Request.QueryString["id"] != null)
             {

@@ -92,9 +92,14 @@ namespace ShowListe
                         MsgBox("BAT INTROUVABLE DANS LE DOSSIER", this.Page, this);
                     }
                 }
+                else if (statut == ENREGISTREE && chooseGraphistListBox.SelectedItem == null)
+                {
+                    MsgBox("Aucun graphiste sélectionné", this.Page, this);
+                }
                 else
                 {
-                    if (statut != null)
+                    //Seul le role a qui l'etape est affichee (rechercher) peut la faire
+                    if (statut != null && nextStatutCell.Visible)
                         nextStatut();
                 }
             }
@@ -120,9 +125,9 @@ namespace ShowListe
             SqlDataReader reader = command.ExecuteReader();
             if (!(reader.HasRows))
             {
-                Response.Redirect("~/NotFound.html");
                 reader.Close();
                 conn.Close();
+                Response.Redirect("~/NotFound.html");
                 return;
             }
             else
@@ -136,7 +141,7 @@ namespace ShowListe
                             numOrdre = reader.GetValue(i).ToString();
                             TableRow orderRow = new TableRow();
                             TableCell orderCell = new TableCell();
-                            orderCell.Text = "Ordre " + reader.GetValue(i).ToString();
+                            orderCell.Text = "Ordre " + HttpUtility.HtmlEncode(reader.GetValue(i).ToString());
                             orderCell.ColumnSpan = 2;
                             orderCell.CssClass = "cellHeaderFiche";
                             orderCell.Font.Bold = true;
@@ -198,7 +203,7 @@ namespace ShowListe
                             myRow.Cells.Add(title);
 
                             TableCell value = new TableCell();
-                            value.Text = reader.GetValue(i).ToString();
+                            value.Text = HttpUtility.HtmlEncode(reader.GetValue(i).ToString());
                             value.CssClass = "cellFicheValue";
 
                             myRow.Cells.Add(value);
@@ -220,9 +225,9 @@ namespace ShowListe
 
                     if (!(reader.HasRows))
                     {
-                        Response.Redirect("~/NotFound.html");
                         reader.Close();
                         conn.Close();
+                        Response.Redirect("~/NotFound.html");
                         return;
                     }
                     else
@@ -237,11 +242,11 @@ namespace ShowListe
 
                 if (num != null && num[0] != 'F')
                 {
-                    titreLabel.Text = "Commande " + num + ", Ordre " + numOrdre + "<br/>Affaire " + parution + "<br/>Client " + annonceur + "<br/><br/>";
+                    titreLabel.Text = "Commande " + HttpUtility.HtmlEncode(num) + ", Ordre " + HttpUtility.HtmlEncode(numOrdre) + "<br/>Affaire " + HttpUtility.HtmlEncode(parution) + "<br/>Client " + HttpUtility.HtmlEncode(annonceur) + "<br/><br/>";
                 }
                 else
                 {
-                    titreLabel.Text = "BAT " + num + ", Ordre " + numOrdre + "<br/>Affaire " + parution + "<br/>Client " + annonceur + "<br/><br/>";
+                    titreLabel.Text = "BAT " + HttpUtility.HtmlEncode(num) + ", Ordre " + HttpUtility.HtmlEncode(numOrdre) + "<br/>Affaire " + HttpUtility.HtmlEncode(parution) + "<br/>Client " + HttpUtility.HtmlEncode(annonceur) + "<br/><br/>";
                 }
 
 
@@ -436,6 +441,11 @@ namespace ShowListe
 
         protected void changeStatutBouton_Click(object sender, EventArgs e)
         {
+            if (myListBox.SelectedItem == null)
+            {
+                MsgBox("Aucun statut sélectionné", this.Page, this);
+                return;
+            }
             Procedures.changeStatut(num, myListBox.SelectedItem.Text);
             rechercher();
             ScriptManager.RegisterClientScriptBlock(this, this.GetType(), "AlertBox", "alert('Le document a été envoyé avec succés');", true);
@@ -481,14 +491,14 @@ namespace ShowListe
             if (fileUpload.HasFile)
             {
                 int i = 0;
-                while (System.IO.File.Exists(ConfigurationManager.AppSettings["DossierBAT"] + num + "_" + i + ".pdf"))
+                while (System.IO.File.Exists(ConfigurationManager.AppSettings["DossierBAT"] + numCommande + "_" + i + ".pdf"))
                 {
                     i++;
                 }
 
-                fileUpload.SaveAs(ConfigurationManager.AppSettings["DossierBAT"] + num + "_" + i + ".pdf");
+                fileUpload.SaveAs(ConfigurationManager.AppSettings["DossierBAT"] + numCommande + "_" + i + ".pdf");
 
-                if (System.IO.File.Exists(ConfigurationManager.AppSettings["DossierBAT"] + num + "_" + i + ".pdf"))
+                if (System.IO.File.Exists(ConfigurationManager.AppSettings["DossierBAT"] + numCommande + "_" + i + ".pdf"))
                 {
                     showDoc(i);
                     i++;

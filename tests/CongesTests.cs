@@ -77,6 +77,14 @@ public class CongesTests
         Assert.Contains("1400", v.Texte);
         Assert.Contains("2-acceptée Formation acceptée", Regex.Replace(v.Texte, @"\s+", " "));
 
+        // Un graphiste ne valide ni ne supprime la demande d'un autre
+        var g = new Navigateur();
+        await g.Connecter("graph1");
+        await g.Get("DemandeConges.aspx?id=7");
+        Assert.DoesNotContain("myListBox", g.Html);
+        Assert.DoesNotContain("supprimerBouton", g.Html);
+        Assert.DoesNotContain("validerBouton", g.Html);
+
         await v.Get("DemandeConges.aspx?id=13");
         await v.Poster(("supprimerBouton", "Supprimer"));
         Assert.EndsWith("/ListeMesConges.aspx", v.Url);

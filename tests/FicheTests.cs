@@ -66,6 +66,10 @@ public class FicheTests
     {
         var v = await Fiche("cdp3", "F0810");
         Assert.Contains(">Gina Roux<", v.Html);
+        await Suivant(v);
+        Assert.Contains("alert('Aucun graphiste sélectionné')", v.Html);
+        await v.Get("Fiche.aspx?numCommande=F0810");
+        Assert.Equal("10 - Enregistrée", Champ(v, "Statut"));
         await Suivant(v, ("chooseGraphistListBox", "GROUX"));
         Assert.Equal("20 - En production", Champ(v, "Statut"));
         Assert.Equal("GROUX", Champ(v, "Graphiste"));
@@ -96,7 +100,12 @@ public class FicheTests
     [Fact]
     public async Task Cdp_Prete_Validee_Commentee()
     {
-        var v = await Fiche("cdp3", "F0830");
+        // Un commercial, qui ne voit pas l'étape, ne peut pas la poster
+        var v = await Fiche("com1", "F0830");
+        await v.Evenement("nextButton", "");
+        Assert.Equal("30 - Prête", Champ(v, "Statut"));
+
+        v = await Fiche("cdp3", "F0830");
         Assert.Contains("Envoyer à l'annonceur", v.Html);
         await Suivant(v);
         Assert.Contains("alert('Le document a été envoyé avec succés');", v.Html);
@@ -120,6 +129,8 @@ public class FicheTests
     public async Task ChangementManuelDuStatut()
     {
         var v = await Fiche("adv", "F0870");
+        await v.Poster(("changeStatutBouton", "Changer le statut"));
+        Assert.Contains("alert('Aucun statut sélectionné')", v.Html);
         await v.Poster(("myListBox", "99 - Annulée"), ("changeStatutBouton", "Changer le statut"));
         Assert.Contains("alert('Le document a été envoyé avec succés');", v.Html);
         Assert.Equal("99 - Annulée", Champ(v, "Statut"));
@@ -137,5 +148,11 @@ public class FicheTests
         Assert.Contains("window.open('BAT/C0802_0.pdf','_blank');", v.Html);
         await v.Get("Fiche.aspx?numCommande=C0802");
         Assert.Contains(@"src=""BAT\C0802_0.pdf#zoom=33""", v.Html);
+
+        // Sur une FAB, le document va à sa commande d'origine, sous le nom que la fiche liste
+        v = await Fiche("adv", "F0846");
+        await v.Poster(("fileUpload", "doc.pdf", Pdf), ("fileUploadButton", "Ajouter le document"));
+        await v.Get("Fiche.aspx?numCommande=F0846");
+        Assert.Contains(@"src=""BAT\C0846_0.pdf#zoom=33""", v.Html);
     }
 }

@@ -113,7 +113,7 @@ public class ListesTests
         await v.Evenement("ctl00$MainContent$batBox", "OnBlur", ("ctl00$MainContent$batBox", "BAT_F0201"));
         Assert.Contains("Fichier BAT présent dans : BAT_F0201", v.Texte);
 
-        Assert.Equal("{\"d\":[\"ABC\",\"AGENCEAZUR\",\"ALPHA\"]}", await v.MethodeDePage("WebForm1.aspx", "GetCompletionList", "B"));
+        Assert.Equal("{\"d\":[\"BOULMARTIN\"]}", await v.MethodeDePage("WebForm1.aspx", "GetCompletionList", "B"));
     }
 
     [Fact]

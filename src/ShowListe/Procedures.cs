@@ -50,7 +50,7 @@ namespace ShowListe
             procedure.Parameters.AddWithValue("filtre", "%" + filtre + "%");
 
 
-            SqlDataReader reader = procedure.ExecuteReader();
+            SqlDataReader reader = procedure.ExecuteReader(CommandBehavior.CloseConnection);
 
 
             return reader;
@@ -84,7 +84,7 @@ namespace ShowListe
 
 
 
-            SqlDataReader myReader = LOGIN_proc.ExecuteReader();
+            SqlDataReader myReader = LOGIN_proc.ExecuteReader(CommandBehavior.CloseConnection);
 
             return myReader;
 
@@ -137,6 +137,8 @@ namespace ShowListe
             procedure.Parameters.AddWithValue("TIASTATUS ", statut);
 
             procedure.ExecuteNonQuery();
+
+            myConnection.Close();
         }
 
         //-------------------------------------Rapprochement BAT Commande
@@ -155,6 +157,8 @@ namespace ShowListe
             procedure.Parameters.AddWithValue("numBat", numBat);
 
             procedure.ExecuteNonQuery();
+
+            myConnection.Close();
 
             int returnValue = (int)(procedure.Parameters["@retValue"].Value);
 

@@ -122,7 +122,7 @@ namespace ShowListe
                 cmd.Parameters.AddWithValue("repId", (int)Session["tiridRep"]);
             }
 
-            return cmd.ExecuteReader();
+            return cmd.ExecuteReader(CommandBehavior.CloseConnection);
         }
 
         /// <summary>
@@ -163,7 +163,7 @@ namespace ShowListe
             }
 
 
-            return cmd.ExecuteReader();
+            return cmd.ExecuteReader(CommandBehavior.CloseConnection);
         }
 
         /// <summary>

@@ -24,7 +24,8 @@ namespace ShowListe
             SqlConnection conn = new SqlConnection(ConfigurationManager.AppSettings["ConnectionString"]);
             conn.Open();
 
-            SqlCommand cmd = new SqlCommand("SELECT TIRCODE FROM TIERS WHERE TIRCODE LIKE 'A%'", conn);
+            SqlCommand cmd = new SqlCommand("SELECT TIRCODE FROM TIERS WHERE TIRCODE LIKE @param +'%'", conn);
+            cmd.Parameters.AddWithValue("@param", term);
             SqlDataReader reader = cmd.ExecuteReader();
 
             while (reader.Read())
