@@ -77,7 +77,8 @@ namespace ShowListe
             }
 
 
-            if (Request[postEventSourceID] != null && Request[postEventSourceID].Equals("nextButton"))
+            //Seul le role a qui l'etape est affichee (rechercher) peut la faire
+            if (Request[postEventSourceID] != null && Request[postEventSourceID].Equals("nextButton") && nextStatutCell.Visible)
             {
                 statut = statutField.Value;
 
@@ -98,8 +99,7 @@ namespace ShowListe
                 }
                 else
                 {
-                    //Seul le role a qui l'etape est affichee (rechercher) peut la faire
-                    if (statut != null && nextStatutCell.Visible)
+                    if (statut != null)
                         nextStatut();
                 }
             }
