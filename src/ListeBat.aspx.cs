@@ -44,9 +44,9 @@ namespace ShowListe
             if (Request[postEventSourceID] == "Selection")
             {
 
-                string a = myDataGrid.Items[Int32.Parse(Request[postEventArgumentID])].Cells[1].Text;
+                string numCommande = myDataGrid.Items[Int32.Parse(Request[postEventArgumentID])].Cells[1].Text;
 
-                Response.Redirect("~/Fiche.aspx?numCommande=" + a);
+                Response.Redirect("~/Fiche.aspx?numCommande=" + numCommande);
 
             }
             else
@@ -112,26 +112,26 @@ namespace ShowListe
 
             myConnection.Open();
 
-            SqlCommand reader;
+            SqlCommand cmd;
 
-            reader = new SqlCommand("EX_zs_IXMEREL_DEMAT_BATS_get", myConnection);
+            cmd = new SqlCommand("EX_zs_IXMEREL_DEMAT_BATS_get", myConnection);
 
 
-            reader.CommandType = CommandType.StoredProcedure;
+            cmd.CommandType = CommandType.StoredProcedure;
 
-            reader.Parameters.AddWithValue("statut", statut);
+            cmd.Parameters.AddWithValue("statut", statut);
 
             if (columnTri != null)
             {
-                reader.Parameters.AddWithValue("trirubrique", columnTri);
-                reader.Parameters.AddWithValue("trisens", (order) ? "asc" : "desc");
+                cmd.Parameters.AddWithValue("trirubrique", columnTri);
+                cmd.Parameters.AddWithValue("trisens", (order) ? "asc" : "desc");
             }
 
             if(filtre!=null){
-                reader.Parameters.AddWithValue("filtre","%"+filtre+"%");
+                cmd.Parameters.AddWithValue("filtre","%"+filtre+"%");
             }
 
-            return reader.ExecuteReader(CommandBehavior.CloseConnection);
+            return cmd.ExecuteReader(CommandBehavior.CloseConnection);
         }
 
 

@@ -47,9 +47,9 @@ namespace ShowListe
             if (Request[postEventSourceID] == "Selection")
             {
 
-                string a = myDataGrid.Items[Int32.Parse(Request[postEventArgumentID])].Cells[1].Text;
+                string idAction = myDataGrid.Items[Int32.Parse(Request[postEventArgumentID])].Cells[1].Text;
 
-                Response.Redirect("~/DemandeConges.aspx?id=" + a);
+                Response.Redirect("~/DemandeConges.aspx?id=" + idAction);
 
             }
             else
@@ -115,26 +115,26 @@ namespace ShowListe
 
             myConnection.Open();
 
-            SqlCommand reader;
+            SqlCommand cmd;
 
-            reader = new SqlCommand("EX_zs_IXMEREL_CONGES_get", myConnection);
+            cmd = new SqlCommand("EX_zs_IXMEREL_CONGES_get", myConnection);
 
 
-            reader.CommandType = CommandType.StoredProcedure;
+            cmd.CommandType = CommandType.StoredProcedure;
 
-            reader.Parameters.AddWithValue("codeIntervenant", login);
+            cmd.Parameters.AddWithValue("codeIntervenant", login);
 
             if (columnTri != null)
             {
-                reader.Parameters.AddWithValue("trirubrique", columnTri);
-                reader.Parameters.AddWithValue("trisens", (order) ? "asc" : "desc");
+                cmd.Parameters.AddWithValue("trirubrique", columnTri);
+                cmd.Parameters.AddWithValue("trisens", (order) ? "asc" : "desc");
             }
 
             if (filtre != null) {
-                reader.Parameters.AddWithValue("filtre", "%" + filtre + "%");
+                cmd.Parameters.AddWithValue("filtre", "%" + filtre + "%");
             }
 
-            return reader.ExecuteReader(CommandBehavior.CloseConnection);
+            return cmd.ExecuteReader(CommandBehavior.CloseConnection);
         }
 
 
