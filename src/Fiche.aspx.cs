@@ -370,7 +370,7 @@ namespace ShowListe
             string s = "<SCRIPT language='javascript'>alert('" + ex.Replace("\r\n", "\\n").Replace("'", "") + "'); </SCRIPT>";
             System.Type type = obj.GetType();
             ClientScriptManager cs = pg.ClientScript;
-            cs.RegisterClientScriptBlock(type, s, s.ToString());
+            cs.RegisterClientScriptBlock(type, s, s);
         }
 
         protected void nextStatut()
@@ -383,15 +383,14 @@ namespace ShowListe
                 nextStatutCell.Visible = false;
                 nextStatutCellAbove.Visible = false;
 
-                string result = null;
                 switch (statut)
                 {
                     case EN_SAISIE:
                         Procedures.changeStatut(num, ENREGISTREE);
-                        result = swapiAPI.transfo_ensaisie_bats(id);
-                        result = API.sendMail("DMT10", num);
+                        swapiAPI.transfo_ensaisie_bats(id);
+                        API.sendMail("DMT10", num);
 
-                        Response.Redirect("Liste.aspx?statut=00 - En saisie");
+                        Response.Redirect("Liste.aspx?statut=" + EN_SAISIE);
 
                         break;
                     case ENREGISTREE:
@@ -400,17 +399,17 @@ namespace ShowListe
                         chooseGraphistDiv.Visible = false;
                         chooseGraphistLabel.Visible = false;
 
-                        result = API.sendMail("DMT20", num);
+                        API.sendMail("DMT20", num);
                         break;
                     case EN_PRODUCTION:
-                        string result2 = API.updateDateSpecifique("apiRubriqueDateValideGraphiste", DateTime.Now, num);
+                        API.updateDateSpecifique("apiRubriqueDateValideGraphiste", DateTime.Now, num);
 
                         Procedures.changeStatut(num, PRETE);
-                        result = API.sendMail("DMT30", num);
+                        API.sendMail("DMT30", num);
                         break;
                     case PRETE:
                         Procedures.changeStatut(num, BAT_TRANSMIS);
-                        result = API.sendMail("DMT40", num);
+                        API.sendMail("DMT40", num);
                         API.updateDateSpecifique("apiRubriqueDateEnvoyeClient", DateTime.Now, num);
                         break;
                     case BAT_TRANSMIS:
@@ -418,7 +417,7 @@ namespace ShowListe
                         break;
                     case VALIDEE_ANNONCEUR:
                         Procedures.changeStatut(num, TERMINEE);
-                        result = API.updateDateSpecifique("apiRubriqueDateValideCDP", DateTime.Now, num);
+                        API.updateDateSpecifique("apiRubriqueDateValideCDP", DateTime.Now, num);
                         break;
                     case COMMENTEE:
                         Procedures.changeStatut(num, EN_PRODUCTION);

@@ -243,7 +243,7 @@ namespace ShowListe
                 string filtre = null;
                 if (filtreBox.Text.Length >= 3)
                 {
-                    filtre = filtreBox.Text.ToString();
+                    filtre = filtreBox.Text;
                     //On recharge la liste avec le filtre
                     SqlDataReader reader;
                     if (statut.Equals("00 - En saisie"))

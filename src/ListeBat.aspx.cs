@@ -171,7 +171,7 @@ namespace ShowListe
                 if (filtreBox.Text.Length >= 3)
                 {
                     isFiltering = true;
-                    filtre = filtreBox.Text.ToString();
+                    filtre = filtreBox.Text;
 
                     filtreBox.BorderWidth = 0;
                 }

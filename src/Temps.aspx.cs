@@ -222,7 +222,7 @@ namespace ShowListe
             codetiers.InnerText = textCodeTiers.Text;
             action.AppendChild(codetiers);
             XmlElement intervenant = doc.CreateElement("intervenant");
-            intervenant.InnerText = Session["tircode"].ToString();;
+            intervenant.InnerText = Session["tircode"].ToString();
             action.AppendChild(intervenant);
             XmlElement codeaffaire = doc.CreateElement("codeaffaire");
             codeaffaire.InnerText = textCodeAffaire.Text;
@@ -340,7 +340,7 @@ namespace ShowListe
             string s = "<SCRIPT language='javascript'>alert('" + ex.Replace("\r\n", "\\n").Replace("'", "") + "'); </SCRIPT>";
             Type cstype = obj.GetType();
             ClientScriptManager cs = pg.ClientScript;
-            cs.RegisterClientScriptBlock(cstype, s, s.ToString());
+            cs.RegisterClientScriptBlock(cstype, s, s);
         }
     }
 }
